@@ -123,9 +123,12 @@ namespace MorseTX
             m_volume = volume;
             m_farnsworth = farnsworth;
 
-            m_RestLength = 0;
-            m_StartLength = 0;
-            m_morsetegnNr = 0;
+            // After a Stop the old thread may still be waiting on its buffer; it must end before
+            // the new text is queued, or it wakes and plays that text as well.
+            if (!Running && cwTx != null)
+            {
+                cwTx.Join();
+            }
 
             if (TegnElementer == null)
             {
@@ -134,6 +137,7 @@ namespace MorseTX
             }
             // While running, new text is appended to the elements already queued, and the running
             // thread plays it without a restart.
+            TegnElementer.Replace(m_Sluttegn.ToString(), string.Empty);
             TegnElementer.Append(TekstTilMorse(tekst.ToUpper()));
 
             if (Running)
@@ -141,6 +145,10 @@ namespace MorseTX
                 // Playback is already active; the appended text will be picked up by that thread.
                 return;
             }
+
+            m_RestLength = 0;
+            m_StartLength = 0;
+            m_morsetegnNr = 0;
 
             cwTx = new Thread(AfspilLyd);
             cwTx.Priority = ThreadPriority.Highest;
@@ -431,13 +439,13 @@ namespace MorseTX
         /// </summary>
         public void Stop()
         {
-            Running = false;
-            // Running was just set false, so this check sees the updated value.
+            // A playing buffer is stopped before Running is cleared, so the sound ends at once.
             if (m_SecondaryBuffer != null && running)
             {
                 m_SecondaryBuffer.Stop();
                 m_SecondaryBuffer.SetCurrentPosition(0);
             }
+            Running = false;
             if (TegnElementer != null)
             {
                 TegnElementer.Length = 0;

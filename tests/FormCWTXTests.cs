@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace MorseTX.Tests
@@ -17,6 +20,52 @@ namespace MorseTX.Tests
                 // An 800 Hz sine at volume 32000 never steps more than 3647 from one sample to the
                 // next; a larger step is a click where the sound pieces join.
                 Assert.True(Enumerable.Range(1, samples.Length - 1).All(i => Math.Abs(samples[i] - samples[i - 1]) <= 3700));
+            }
+        }
+
+        [Fact]
+        public void TxMensTekstenLyderSenderBeggeTeksterEnGang()
+        {
+            using (FormCWTX form = TxHjaelp.Aabn())
+            {
+                TxHjaelp.Skriv(form, "ttttt");
+                TxHjaelp.Tryk(form, "buttonTx");
+                Vent(700);
+                short[] samples = TxHjaelp.Send(form, "eeeee");
+
+                // The first text's closing pauses stand between the two.
+                Assert.Equal("- - - - -(24). . . . .", TxHjaelp.Morse(samples));
+            }
+        }
+
+        [Fact]
+        public void StopTierMedDetSammeOgTxSenderSaaForfra()
+        {
+            using (FormCWTX form = TxHjaelp.Aabn())
+            {
+                bool sluttet = false;
+                ((Lydstykke)TxHjaelp.Felt(form, "lydstykke")).TxEnded += (o, e) => sluttet = true;
+                Stopwatch ur = Stopwatch.StartNew();
+                TxHjaelp.Skriv(form, "tttttttttt");
+                TxHjaelp.Tryk(form, "buttonTx");
+                Vent(1150);
+                TxHjaelp.Tryk(form, "buttonStop");
+                long stopMs = ur.ElapsedMilliseconds;
+
+                Assert.True(sluttet);
+                Assert.InRange(TxHjaelp.Samples().Length / 44.1, stopMs - 100, stopMs + 30);
+                // TX at once, while the stopped text's thread still waits on its buffer.
+                Assert.Equal(".--. .- .-. .. ...", TxHjaelp.Morse(TxHjaelp.Send(form, "paris")));
+            }
+        }
+
+        private static void Vent(int ms)
+        {
+            Stopwatch ur = Stopwatch.StartNew();
+            while (ur.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -82,8 +83,8 @@ namespace MorseTX.Tests
         /// <summary>
         /// Turns tones and silences, measured in 1 ms steps, back into Morse at 30 wpm (40 ms a
         /// unit): a tone of 1 unit is '.', of 3 units '-'; a silence of 3 units parts letters, of 7
-        /// units words (" / "). Silence before the first and after the last tone is left out. A
-        /// length more than 5 ms off a whole unit is written in brackets.
+        /// units words (" / "). Other lengths are written in brackets, in units, or in ms when more
+        /// than 5 ms off a whole unit. Silence before the first and after the last tone is left out.
         /// </summary>
         public static string Morse(short[] samples)
         {
@@ -93,33 +94,31 @@ namespace MorseTX.Tests
             bool tone = false;
             for (int i = 0; i <= ms; i++)
             {
-                bool t = false;
-                for (int j = i * 44; i < ms && j < i * 44 + 44; j++)
-                {
-                    t |= Math.Abs((int)samples[j]) > 500;
-                }
-                if (t == tone && i < ms)
+                bool t = i < ms && Enumerable.Range(i * 44, 44).Any(j => Math.Abs((int)samples[j]) > 500);
+                if (i < ms && t == tone)
                 {
                     continue;
                 }
-                int laengde = i - start;
-                int enheder = (int)Math.Round(laengde / 40.0);
-                if ((tone || (morse.Length > 0 && t)) && Math.Abs(laengde - enheder * 40) > 5)
+                if (tone || (morse.Length > 0 && t))
                 {
-                    morse.Append("(" + laengde + ")");
-                }
-                else if (tone)
-                {
-                    morse.Append(enheder == 1 ? "." : enheder == 3 ? "-" : "(" + laengde + ")");
-                }
-                else if (morse.Length > 0 && t)
-                {
-                    morse.Append(enheder == 1 ? "" : enheder == 3 ? " " : enheder == 7 ? " / " : "(" + laengde + ")");
+                    morse.Append(Element(tone, i - start));
                 }
                 start = i;
                 tone = t;
             }
             return morse.ToString();
+        }
+
+        private static string Element(bool tone, int laengde)
+        {
+            int enheder = (int)Math.Round(laengde / 40.0);
+            if (Math.Abs(laengde - enheder * 40) > 5)
+            {
+                return "(" + laengde + " ms)";
+            }
+            string kendt = tone ? (enheder == 1 ? "." : enheder == 3 ? "-" : null)
+                                : (enheder == 1 ? "" : enheder == 3 ? " " : enheder == 7 ? " / " : null);
+            return kendt ?? "(" + enheder + ")";
         }
     }
 }
