@@ -15,6 +15,13 @@ namespace MorseTX
         private Button buttonStop;
         private GroupBox groupBoxCwTx;
         private TextBox textBoxTekst;
+        private MenuStrip menuStrip1;
+        private ToolStripMenuItem visToolStripMenuItem;
+        private ToolStripMenuItem morsetegnToolStripMenuItem;
+        private ToolStripMenuItem lydstykkerToolStripMenuItem;
+        private ToolStripMenuItem sendtLydToolStripMenuItem;
+        private FormShowBuffers formShowBuffers = null;
+        private FormShowBygBuffer formShowBygBuffer = null;
         private Lydstykke lydstykke = null;
         private IContainer components = null;
 
@@ -29,6 +36,11 @@ namespace MorseTX
         /// </summary>
         private void buttonTx_Click(object sender, EventArgs e)
         {
+            // A new transmission starts the view of the sound sent from zero.
+            if (formShowBygBuffer != null && !formShowBygBuffer.IsDisposed && !lydstykke.Running)
+            {
+                formShowBygBuffer.reset();
+            }
             lydstykke.CWSendTekst(this.Handle, textBoxTekst.Text, 30, 800, 32000, 0);
         }
 
@@ -64,6 +76,46 @@ namespace MorseTX
             // passes the same handle.
             lydstykke = new Lydstykke();
             lydstykke.CreateStreamingBuffer( this.Handle );
+            lydstykke.BufferWritten += new Lydstykke.BufferWrittenHandler(this.lydstykke_BufferWritten);
+        }
+
+        /// <summary>
+        /// Denne metode kaldes på afspilningstråden med hver blok lyd der skrives til lydbufferen.
+        /// Blokken vises på UI-tråden i de vinduer der er åbne.
+        /// </summary>
+        private void lydstykke_BufferWritten(object o, short[] buffer)
+        {
+            BeginInvoke(new Action(() =>
+            {
+                if (formShowBuffers != null && !formShowBuffers.IsDisposed)
+                {
+                    formShowBuffers.VisLydBuffer(buffer);
+                }
+                if (formShowBygBuffer != null && !formShowBygBuffer.IsDisposed)
+                {
+                    formShowBygBuffer.Buffer = buffer;
+                }
+            }));
+        }
+
+        private void morsetegnToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (FormMorsetegn formMorsetegn = new FormMorsetegn())
+            {
+                formMorsetegn.ShowDialog(this);
+            }
+        }
+
+        private void lydstykkerToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            formShowBuffers = new FormShowBuffers(lydstykke.PrikBuffer, lydstykke.StregStartBuffer, lydstykke.StregMidteBuffer, lydstykke.StregSlutBuffer, lydstykke.PauseBuffer);
+            formShowBuffers.Show(this);
+        }
+
+        private void sendtLydToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            formShowBygBuffer = new FormShowBygBuffer();
+            formShowBygBuffer.Show(this);
         }
 
         /// <summary>
@@ -90,13 +142,19 @@ namespace MorseTX
             this.buttonStop = new System.Windows.Forms.Button();
             this.groupBoxCwTx = new System.Windows.Forms.GroupBox();
             this.textBoxTekst = new System.Windows.Forms.TextBox();
+            this.menuStrip1 = new System.Windows.Forms.MenuStrip();
+            this.visToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.morsetegnToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.lydstykkerToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.sendtLydToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.groupBoxCwTx.SuspendLayout();
+            this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
             // buttonTx
             // 
             this.buttonTx.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.buttonTx.Location = new System.Drawing.Point(13, 106);
+            this.buttonTx.Location = new System.Drawing.Point(13, 139);
             this.buttonTx.Margin = new System.Windows.Forms.Padding(6);
             this.buttonTx.Name = "buttonTx";
             this.buttonTx.Size = new System.Drawing.Size(150, 42);
@@ -109,7 +167,7 @@ namespace MorseTX
             // 
             this.buttonStop.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.buttonStop.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.buttonStop.Location = new System.Drawing.Point(175, 106);
+            this.buttonStop.Location = new System.Drawing.Point(175, 139);
             this.buttonStop.Margin = new System.Windows.Forms.Padding(6);
             this.buttonStop.Name = "buttonStop";
             this.buttonStop.Size = new System.Drawing.Size(150, 42);
@@ -123,7 +181,7 @@ namespace MorseTX
             this.groupBoxCwTx.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.groupBoxCwTx.Controls.Add(this.textBoxTekst);
-            this.groupBoxCwTx.Location = new System.Drawing.Point(15, 15);
+            this.groupBoxCwTx.Location = new System.Drawing.Point(15, 48);
             this.groupBoxCwTx.Margin = new System.Windows.Forms.Padding(6);
             this.groupBoxCwTx.Name = "groupBoxCwTx";
             this.groupBoxCwTx.Padding = new System.Windows.Forms.Padding(6);
@@ -142,18 +200,56 @@ namespace MorseTX
             this.textBoxTekst.Size = new System.Drawing.Size(286, 29);
             this.textBoxTekst.TabIndex = 0;
             // 
+            // menuStrip1
+            // 
+            this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.visToolStripMenuItem});
+            this.menuStrip1.Location = new System.Drawing.Point(0, 0);
+            this.menuStrip1.Name = "menuStrip1";
+            this.menuStrip1.Size = new System.Drawing.Size(340, 33);
+            this.menuStrip1.TabIndex = 3;
+            // 
+            // visToolStripMenuItem
+            // 
+            this.visToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.morsetegnToolStripMenuItem,
+            this.lydstykkerToolStripMenuItem,
+            this.sendtLydToolStripMenuItem});
+            this.visToolStripMenuItem.Name = "visToolStripMenuItem";
+            this.visToolStripMenuItem.Text = "&Vis";
+            // 
+            // morsetegnToolStripMenuItem
+            // 
+            this.morsetegnToolStripMenuItem.Name = "morsetegnToolStripMenuItem";
+            this.morsetegnToolStripMenuItem.Text = "&Morsetegn";
+            this.morsetegnToolStripMenuItem.Click += new System.EventHandler(this.morsetegnToolStripMenuItem_Click);
+            // 
+            // lydstykkerToolStripMenuItem
+            // 
+            this.lydstykkerToolStripMenuItem.Name = "lydstykkerToolStripMenuItem";
+            this.lydstykkerToolStripMenuItem.Text = "&Lydstykker";
+            this.lydstykkerToolStripMenuItem.Click += new System.EventHandler(this.lydstykkerToolStripMenuItem_Click);
+            // 
+            // sendtLydToolStripMenuItem
+            // 
+            this.sendtLydToolStripMenuItem.Name = "sendtLydToolStripMenuItem";
+            this.sendtLydToolStripMenuItem.Text = "Sendt l&yd";
+            this.sendtLydToolStripMenuItem.Click += new System.EventHandler(this.sendtLydToolStripMenuItem_Click);
+            // 
             // FormCWTX
             // 
             this.AcceptButton = this.buttonTx;
             this.AutoScaleDimensions = new System.Drawing.SizeF(12F, 24F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.buttonStop;
-            this.ClientSize = new System.Drawing.Size(340, 163);
+            this.ClientSize = new System.Drawing.Size(340, 196);
             this.Controls.Add(this.groupBoxCwTx);
             this.Controls.Add(this.buttonStop);
             this.Controls.Add(this.buttonTx);
+            this.Controls.Add(this.menuStrip1);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MainMenuStrip = this.menuStrip1;
             this.Margin = new System.Windows.Forms.Padding(6);
             this.Name = "FormCWTX";
             this.Text = "CW TX";
@@ -161,7 +257,10 @@ namespace MorseTX
             this.Load += new System.EventHandler(this.FormCWTX_Load);
             this.groupBoxCwTx.ResumeLayout(false);
             this.groupBoxCwTx.PerformLayout();
+            this.menuStrip1.ResumeLayout(false);
+            this.menuStrip1.PerformLayout();
             this.ResumeLayout(false);
+            this.PerformLayout();
         }
         #endregion
     }

@@ -92,6 +92,12 @@ namespace MorseTX
         public delegate void TxEndedHandler(object o, EventArgs e);
         public event TxEndedHandler TxEnded;
 
+        /// <summary>
+        /// Raised on the playback thread with each block of samples written to the sound buffer.
+        /// </summary>
+        public delegate void BufferWrittenHandler(object o, short[] buffer);
+        public event BufferWrittenHandler BufferWritten;
+
         public bool Running { get => running; set => running = value; }
 
         private bool running;
@@ -181,6 +187,7 @@ namespace MorseTX
                 // playback begins with real Morse data.
                 FyldBuffer(soundData, soundData.Length);
                 m_SecondaryBuffer.Write(0, soundData, LockFlag.EntireBuffer);
+                BufferWritten?.Invoke(this, soundData);
                 
                 Trace.WriteLine("Start lyd");
                 m_SecondaryBuffer.SetCurrentPosition(0);
@@ -225,6 +232,7 @@ namespace MorseTX
                         // lastWritten is a sample index, so it is multiplied by 2 to get the byte
                         // offset DirectSound expects.
                         m_SecondaryBuffer.Write(lastWritten * m_soundBufferDele, soundData, LockFlag.None);
+                        BufferWritten?.Invoke(this, soundData);
 
                         lastWritten = playpos;
                     }

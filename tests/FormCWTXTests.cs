@@ -59,6 +59,56 @@ namespace MorseTX.Tests
             }
         }
 
+        [Fact]
+        public void MorsetegnViserAlleTegnMedKodeOgLukLukker()
+        {
+            using (FormCWTX form = TxHjaelp.Aabn())
+            {
+                string tabel = null;
+                // The table is a dialog: it is read and closed from inside its own message loop.
+                form.BeginInvoke(new Action(() =>
+                {
+                    Form formMorsetegn = Application.OpenForms.OfType<FormMorsetegn>().Single();
+                    tabel = formMorsetegn.Controls.Find("textBoxMorse", true)[0].Text;
+                    TxHjaelp.Tryk(formMorsetegn, "buttonLuk");
+                }));
+                TxHjaelp.Menu(form, "morsetegnToolStripMenuItem");
+
+                Assert.Empty(Application.OpenForms.OfType<FormMorsetegn>());
+                Assert.Equal(66, tabel.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Length);
+                Assert.Contains("A: .-\r\n", tabel);
+                Assert.Contains("Ø: ---.\r\n", tabel);
+                Assert.Contains("<AR>: .-.-.\r\n", tabel);
+            }
+        }
+
+        [Fact]
+        public void VisningerneFaarBlokkeneDerSendes()
+        {
+            using (FormCWTX form = TxHjaelp.Aabn())
+            {
+                TxHjaelp.Menu(form, "lydstykkerToolStripMenuItem");
+                TxHjaelp.Menu(form, "sendtLydToolStripMenuItem");
+                FormShowBuffers formShowBuffers = Application.OpenForms.OfType<FormShowBuffers>().Single();
+                FormShowBygBuffer formShowBygBuffer = Application.OpenForms.OfType<FormShowBygBuffer>().Single();
+
+                foreach (string tekst in new[] { "e", "t" })
+                {
+                    short[] spillet = TxHjaelp.Send(form, tekst);
+                    short[] vist = (short[])TxHjaelp.Felt(formShowBygBuffer, "buf");
+                    int vistLen = (int)TxHjaelp.Felt(formShowBygBuffer, "bufLen");
+                    short[] sidste = (short[])TxHjaelp.Felt(formShowBuffers, "bygBuffer");
+
+                    // The view starts from zero with each transmission and holds all that was
+                    // written: what was played, then the second that was written ahead of the
+                    // play cursor when the end came, ending with the last block.
+                    Assert.Equal(spillet, vist.Take(spillet.Length));
+                    Assert.InRange(vistLen - spillet.Length, 44100 - 441, 44100);
+                    Assert.Equal(sidste, vist.Skip(vistLen - sidste.Length).Take(sidste.Length));
+                }
+            }
+        }
+
         private static void Vent(int ms)
         {
             Stopwatch ur = Stopwatch.StartNew();

@@ -42,6 +42,11 @@ namespace MorseTX.Tests
             ((Button)form.Controls.Find(knap, true)[0]).PerformClick();
         }
 
+        public static void Menu(FormCWTX form, string punkt)
+        {
+            ((ToolStripMenuItem)form.MainMenuStrip.Items["visToolStripMenuItem"]).DropDownItems[punkt].PerformClick();
+        }
+
         public static object Felt(object o, string navn)
         {
             return o.GetType().GetField(navn, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
