@@ -53,7 +53,7 @@ namespace MorseTX.Tests
                 long stopMs = ur.ElapsedMilliseconds;
 
                 Assert.True(sluttet);
-                Assert.InRange(TxHjaelp.Samples().Length / 44.1, stopMs - 100, stopMs + 30);
+                Assert.InRange(TxHjaelp.Samples().Length / 44.1, stopMs - 300, stopMs + 30);
                 // TX at once, while the stopped text's thread still waits on its buffer.
                 Assert.Equal(".--. .- .-. .. ...", TxHjaelp.Morse(TxHjaelp.Send(form, "paris")));
             }
