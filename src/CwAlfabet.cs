@@ -98,7 +98,7 @@ namespace MorseTX
             cwBogstaver.Add(",", "--..--");
             cwBogstaver.Add("=", "-...-");
             cwBogstaver.Add("?", "..--..");
-            cwBogstaver.Add("+", "-.--.-");
+            cwBogstaver.Add("+", ".-.-.");
             cwBogstaver.Add("\"", ".-..-.");
             cwBogstaver.Add("_", "..--.-");
             cwBogstaver.Add("@", ".--.-.");

@@ -149,7 +149,7 @@ namespace MorseTX
 
             // There is one point per pixel column; when several samples fall in the same column,
             // the last accepted one wins. Columns that get no sample keep the default (0,0) and
-            // are still part of the drawn line.
+            // are left out of the drawn line.
             Point[] points = new Point[pictureBox.Width];
             Point punkt;
             int posX = 0;
@@ -174,7 +174,9 @@ namespace MorseTX
             // Red marker at the column of the last sample, which is near the right edge for a long
             // buffer.
             g.DrawLine(Pens.Red, posX, 0, posX, pictureBox.Height);
-            g.DrawLines(Pens.Black, points);
+            points = points.Where(p => p != Point.Empty).ToArray();
+            if (points.Length > 1)
+                g.DrawLines(Pens.Black, points);
             pictureBox.Update();
         }
 
@@ -224,14 +226,18 @@ namespace MorseTX
         /// </summary>
         private void pictureBoxBygBuffer_Paint(object sender, PaintEventArgs e)
         {
-            // Every repaint adds another PictureBox to the form and to picBoxes, each placed one
-            // box height lower than the last. The waveform itself is drawn through e into
-            // pictureBoxBygBuffer.
+            // Every repaint adds a PictureBox to the form and to picBoxes, and disposes the one the
+            // last repaint added, so there is one below pictureBoxBygBuffer. The waveform itself is
+            // drawn through e into pictureBoxBygBuffer.
+            foreach (PictureBox gammelBox in picBoxes)
+            {
+                gammelBox.Dispose();
+            }
+            picBoxes.Clear();
             PictureBox newBox = new PictureBox();
             newBox.Location = pictureBoxBygBuffer.Location;
             newBox.Size = pictureBoxBygBuffer.Size;
-            // Example: pictureBoxBygBuffer spans 287..336, so the third new box (two already
-            // added) gets Top = 336 + 2*49 = 434.
+            // Example: pictureBoxBygBuffer spans 287..336, so the new box gets Top = 336.
             newBox.Top = pictureBoxBygBuffer.Bottom + picBoxes.Count() * pictureBoxBygBuffer.Height;
             newBox.Site = pictureBoxBygBuffer.Site;
 
@@ -242,7 +248,7 @@ namespace MorseTX
         }
 
         /// <summary>
-        /// Resizing or clicking the form repaints every box, and this also adds one more box below
+        /// Resizing or clicking the form repaints every box, and this also renews the box below
         /// pictureBoxBygBuffer.
         /// </summary>
         private void FormShowBuffers_Resize(object sender, EventArgs e)

@@ -85,7 +85,7 @@ namespace MorseTX
                 int posY = 0;
                 // Example: at a width of 1800, sample 44100 (one second) lands at x =
                 // 44100*1800/882000 = 90.
-                posX = i * pictureBox.Width / buffer.Length;
+                posX = (int)((long)i * pictureBox.Width / buffer.Length);
                 if (i < buffer.Length)
                     posY = (buffer[i] + Int16.MaxValue + 1) * pictureBox.Height / ((Int16.MaxValue + 1) * 2);
 

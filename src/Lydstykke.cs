@@ -142,9 +142,12 @@ namespace MorseTX
                 TegnElementer.Length = 0;
             }
             // While running, new text is appended to the elements already queued, and the running
-            // thread plays it without a restart.
-            TegnElementer.Replace(m_Sluttegn.ToString(), string.Empty);
-            TegnElementer.Append(TekstTilMorse(tekst.ToUpper()));
+            // thread plays it without a restart. The thread reads the elements under the same lock.
+            lock (lockObject)
+            {
+                TegnElementer.Replace(m_Sluttegn.ToString(), string.Empty);
+                TegnElementer.Append(TekstTilMorse(tekst.ToUpper()));
+            }
 
             if (Running)
             {
@@ -421,13 +424,16 @@ namespace MorseTX
         public char NextTegnElement()
         {
             char tegnElementRetur = '\0';
-            if (m_morsetegnNr < m_TegnElementer.Length)
+            lock (lockObject)
             {
-                tegnElementRetur = m_TegnElementer[m_morsetegnNr];
-            }
-            else
-            {
-                tegnElementRetur = m_Sluttegn;
+                if (m_morsetegnNr < m_TegnElementer.Length)
+                {
+                    tegnElementRetur = m_TegnElementer[m_morsetegnNr];
+                }
+                else
+                {
+                    tegnElementRetur = m_Sluttegn;
+                }
             }
             m_morsetegnNr++;
             return tegnElementRetur;
@@ -454,9 +460,12 @@ namespace MorseTX
                 m_SecondaryBuffer.SetCurrentPosition(0);
             }
             Running = false;
-            if (TegnElementer != null)
+            lock (lockObject)
             {
-                TegnElementer.Length = 0;
+                if (TegnElementer != null)
+                {
+                    TegnElementer.Length = 0;
+                }
             }
             m_Tegn = '\0';
 
@@ -494,6 +503,10 @@ namespace MorseTX
 
             m_PrikLen = BeregnPrikLen(m_waveFormat);
 
+            if (m_device != null)
+            {
+                m_device.Dispose();
+            }
             m_device = new Device();
             m_device.SetCooperativeLevel(owner, CooperativeLevel.Priority);
 
@@ -515,6 +528,11 @@ namespace MorseTX
             Notify n = new Notify(m_directSoundBuffer);
 
 
+            if (fillEvent[0] != null)
+            {
+                fillEvent[0].Dispose();
+                fillEvent[1].Dispose();
+            }
             fillEvent[0] = new AutoResetEvent(false);
             fillEvent[1] = new AutoResetEvent(false);
 
@@ -656,9 +674,13 @@ namespace MorseTX
 
         public void Dispose()
         {
-            // This stops the playback loop at its next check, before the sound objects are
-            // disposed.
+            // This stops the playback loop at its next check, and the thread is waited for before
+            // the sound objects are disposed.
             Running = false;
+            if (cwTx != null)
+            {
+                cwTx.Join();
+            }
             if (m_SecondaryBuffer != null)
             {
                 m_SecondaryBuffer.Dispose();

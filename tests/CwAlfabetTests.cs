@@ -14,6 +14,7 @@ namespace MorseTX.Tests
             Assert.Equal(".-.-", alfabet.GetMorse("æ"));
             Assert.Equal("----", alfabet.GetMorse("CH"));
             Assert.Equal(".-.-.", alfabet.GetMorse("<AR>"));
+            Assert.Equal(".-.-.", alfabet.GetMorse("+"));
             Assert.Equal("/", alfabet.GetMorse(" "));
             Assert.Equal("", alfabet.GetMorse("\r\n"));
             Assert.Equal("", alfabet.GetMorse(""));

@@ -56,6 +56,14 @@ namespace MorseTX.Tests
                 Assert.InRange(TxHjaelp.Samples().Length / 44.1, stopMs - 300, stopMs + 30);
                 // TX at once, while the stopped text's thread still waits on its buffer.
                 Assert.Equal(".--. .- .-. .. ...", TxHjaelp.Morse(TxHjaelp.Send(form, "paris")));
+
+                // Closing the window while sounding waits for the playback thread.
+                TxHjaelp.Skriv(form, "tttttttttt");
+                TxHjaelp.Tryk(form, "buttonTx");
+                Vent(700);
+                Thread cwTx = (Thread)TxHjaelp.Felt(TxHjaelp.Felt(form, "lydstykke"), "cwTx");
+                form.Close();
+                Assert.False(cwTx.IsAlive);
             }
         }
 
@@ -91,6 +99,9 @@ namespace MorseTX.Tests
                 TxHjaelp.Menu(form, "sendtLydToolStripMenuItem");
                 FormShowBuffers formShowBuffers = Application.OpenForms.OfType<FormShowBuffers>().Single();
                 FormShowBygBuffer formShowBygBuffer = Application.OpenForms.OfType<FormShowBygBuffer>().Single();
+                // Wider than 2435 pixels, a sample's index times the width passes int.MaxValue.
+                formShowBygBuffer.WindowState = FormWindowState.Normal;
+                formShowBygBuffer.Width = 2600;
 
                 foreach (string tekst in new[] { "e", "t" })
                 {
@@ -105,6 +116,8 @@ namespace MorseTX.Tests
                     Assert.Equal(spillet, vist.Take(spillet.Length));
                     Assert.InRange(vistLen - spillet.Length, 44100 - 441, 44100);
                     Assert.Equal(sidste, vist.Skip(vistLen - sidste.Length).Take(sidste.Length));
+                    // Its six boxes, and the one below the block being played that each repaint renews.
+                    Assert.Equal(7, formShowBuffers.Controls.Count);
                 }
             }
         }
