@@ -102,7 +102,7 @@ namespace MorseTX
 
         private bool running;
         private Thread cwTx;
-        private nint m_handle;
+        private IntPtr m_handle;
         Stopwatch sw = new Stopwatch();
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace MorseTX
         /// <param name="wpm">Hastigheden hvormed der skal sendes</param>
         /// <param name="tone">Tonefrekvensen der skal sendes</param>
         /// <param name="volume">Lydstyrken</param>
-        public void CWSendTekst(nint handle, string tekst, int wpm = 30, int tone = 800, int volume = 32000, int farnsworth = 0)
+        public void CWSendTekst(IntPtr handle, string tekst, int wpm = 30, int tone = 800, int volume = 32000, int farnsworth = 0)
         {
             m_handle = handle;
             m_wpm = wpm;
@@ -495,7 +495,7 @@ namespace MorseTX
         /// og danner lydstykkerne for prik, streg og pause.
         /// </summary>
         /// <param name="owner">Handle på vinduet der ejer lyden</param>
-        public void CreateStreamingBuffer(nint owner)
+        public void CreateStreamingBuffer(IntPtr owner)
         {
             m_SecondaryBuffer = null;
 
