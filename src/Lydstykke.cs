@@ -499,9 +499,9 @@ namespace MorseTX
         {
             m_SecondaryBuffer = null;
 
-            WaveFormat m_waveFormat = WaveEx(m_sampleRate, m_channels, m_bits);
+            WaveFormat waveFormat = WaveEx(m_sampleRate, m_channels, m_bits);
 
-            m_PrikLen = BeregnPrikLen(m_waveFormat);
+            m_PrikLen = BeregnPrikLen(waveFormat);
 
             if (m_device != null)
             {
@@ -511,21 +511,21 @@ namespace MorseTX
             m_device.SetCooperativeLevel(owner, CooperativeLevel.Priority);
 
 
-            BufferDescription m_bufferDescription = GetBufferDescription(m_waveFormat);
+            BufferDescription bufferDescription = GetBufferDescription(waveFormat);
 
 
-            m_SecondaryBuffer = new SecondaryBuffer(m_bufferDescription, m_device);
+            m_SecondaryBuffer = new SecondaryBuffer(bufferDescription, m_device);
 
-            SetNotificationPositions(m_SecondaryBuffer, m_bufferDescription);
+            SetNotificationPositions(m_SecondaryBuffer, bufferDescription);
 
 
             SinGenerator(m_PrikLen);
             Danbuffere();
         }
 
-        private void SetNotificationPositions(SecondaryBuffer m_directSoundBuffer, BufferDescription m_bufferDescription)
+        private void SetNotificationPositions(SecondaryBuffer directSoundBuffer, BufferDescription bufferDescription)
         {
-            Notify n = new Notify(m_directSoundBuffer);
+            Notify n = new Notify(directSoundBuffer);
 
 
             if (fillEvent[0] != null)
@@ -540,11 +540,11 @@ namespace MorseTX
             posNotify[0] = new BufferPositionNotify();
             // Events fire at the last byte of each half, so the thread wakes twice per buffer
             // loop.
-            posNotify[0].Offset = (m_bufferDescription.BufferBytes / 2) - 1;
+            posNotify[0].Offset = (bufferDescription.BufferBytes / 2) - 1;
             posNotify[0].EventNotifyHandle = fillEvent[0].Handle;
 
             posNotify[1] = new BufferPositionNotify();
-            posNotify[1].Offset = m_bufferDescription.BufferBytes - 1;
+            posNotify[1].Offset = bufferDescription.BufferBytes - 1;
             posNotify[1].EventNotifyHandle = fillEvent[1].Handle;
 
             n.SetNotificationPositions(posNotify, 2);
@@ -553,17 +553,17 @@ namespace MorseTX
         /// <summary>
         /// Returnerer BufferDescription
         /// </summary>
-        BufferDescription GetBufferDescription(WaveFormat m_waveFormat)
+        BufferDescription GetBufferDescription(WaveFormat waveFormat)
         {
-            BufferDescription m_bufferDescription = new BufferDescription(m_waveFormat);
+            BufferDescription bufferDescription = new BufferDescription(waveFormat);
             // The buffer holds exactly one second of sound.
-            m_bufferDescription.BufferBytes = m_waveFormat.AverageBytesPerSecond;
-            m_bufferDescription.Flags = BufferDescriptionFlags.GetCurrentPosition2 |
+            bufferDescription.BufferBytes = waveFormat.AverageBytesPerSecond;
+            bufferDescription.Flags = BufferDescriptionFlags.GetCurrentPosition2 |
                                         BufferDescriptionFlags.ControlPositionNotify |
                                         BufferDescriptionFlags.GlobalFocus;
 
-            m_bufferDescription.ControlVolume = false;
-            return m_bufferDescription;
+            bufferDescription.ControlVolume = false;
+            return bufferDescription;
         }
 
 
@@ -571,10 +571,10 @@ namespace MorseTX
         /// A dot lasts 1200/wpm ms. Example: 44100 * 12 / 30 = 17640, / 10 = 1764 samples (40 ms),
         /// already a multiple of 4. At 25 wpm, 2116.8 is truncated to 2116.
         /// </summary>
-        private int BeregnPrikLen(WaveFormat m_waveFormat)
+        private int BeregnPrikLen(WaveFormat waveFormat)
         {
             // (sampleRate * 1200 / wpm) / 1000 ==>>> (sampleRate * 12 / wpm) / 10
-            int prikLen = (m_waveFormat.SamplesPerSecond * 12 / m_wpm) / 10;
+            int prikLen = (waveFormat.SamplesPerSecond * 12 / m_wpm) / 10;
 
             //Gør længden 0 modulo 4
             prikLen = ((prikLen + 3) / 4) * 4;
