@@ -39,8 +39,7 @@ namespace MorseTX
             // Only input that is a key once upper-cased is allowed here; any other character makes
             // the lookup null and ToString throws NullReferenceException. Upper-casing lets "a"
             // and "æ" find "A" and "Æ".
-            string cw = cwBogstaver[bogstav.ToUpperInvariant()].ToString();
-            return cw;
+            return cwBogstaver[bogstav.ToUpperInvariant()].ToString();
         }
 
         /// <summary>

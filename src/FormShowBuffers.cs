@@ -151,7 +151,6 @@ namespace MorseTX
             // the last accepted one wins. Columns that get no sample keep the default (0,0) and
             // are left out of the drawn line.
             Point[] points = new Point[pictureBox.Width];
-            Point punkt;
             int posX = 0;
 
             for (int i = 0; i < buffer.Length; i++)
@@ -167,8 +166,7 @@ namespace MorseTX
                 if (posX < pictureBox.Width)
                     if (posY < pictureBox.Height && posY > 0)
                     {
-                        punkt = new Point(posX, posY);
-                        points[posX] = punkt;
+                        points[posX] = new Point(posX, posY);
                     }
             }
             // Red marker at the column of the last sample, which is near the right edge for a long

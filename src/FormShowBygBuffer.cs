@@ -77,7 +77,6 @@ namespace MorseTX
                 return;
 
             Point[] points = new Point[pictureBox.Width];
-            Point punkt;
             int posX = 0;
 
             for (int i = 0; i < buffer.Length; i++)
@@ -93,8 +92,7 @@ namespace MorseTX
                 if (posX < pictureBox.Width)
                     if (posY < pictureBox.Height && posY > 0)
                     {
-                        punkt = new Point(posX, posY);
-                        points[posX] = punkt;
+                        points[posX] = new Point(posX, posY);
                     }
             }
             g.DrawLines(Pens.Black, points);

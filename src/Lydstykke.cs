@@ -206,11 +206,9 @@ namespace MorseTX
                 {
                     Trace.WriteLine("status " + status.ToString() + ", waitTimeOut: " + waitTimeOut.ToString());
 
-                    WaitHandle[] whevents = fillEvent;
-
                     // Wakes at either notification point, or after at most waitTimeOut ms, so the
                     // loop still polls the play cursor if an event is missed.
-                    WaitHandle.WaitAny(whevents, waitTimeOut, true);
+                    WaitHandle.WaitAny(fillEvent, waitTimeOut, true);
 
                     
                     Trace.WriteLine("TID: " + sw.ElapsedMilliseconds.ToString() +
@@ -588,24 +586,18 @@ namespace MorseTX
         /// <param name="prikLen">Prikkens længde</param>
         private void SinGenerator(int prikLen)
         {
-            // 4*atan(1) is pi.
-            double PI = 4 * Math.Atan(1);
-            double EX;
-            int Hz = m_tone;
-            EX = m_sampleRate;
-            double Wi = 2.0 * PI * Hz / EX;
-            int Vol = m_volume;
+            double Wi = 2.0 * Math.PI * m_tone / m_sampleRate;
             double c1 = 2.0 * Math.Cos(Wi);
 
             // Three dot lengths of one continuous sine, so dash start, middle and end join without
             // a phase jump.
             m_GrundBuffer = new short[prikLen * 3]; // den skal længere før bit, så den kan hakke over bagi
-            m_GrundBuffer[1] = (short)(Vol * (-Math.Sin(Wi)));
+            m_GrundBuffer[1] = (short)(m_volume * (-Math.Sin(Wi)));
             m_GrundBuffer[2] = 0;
             // The recurrence y[n] = 2cos(w)y[n-1] - y[n-2] produces a sine from the two seed
-            // samples, with Vol as its amplitude.
+            // samples, with m_volume as its amplitude.
             for (int pos = 2; pos < m_GrundBuffer.Length; ++pos)
-                m_GrundBuffer[pos] = (short)(2.0 * Math.Cos(Wi) * m_GrundBuffer[pos - 1] - m_GrundBuffer[pos - 2]);
+                m_GrundBuffer[pos] = (short)(c1 * m_GrundBuffer[pos - 1] - m_GrundBuffer[pos - 2]);
         }
 
 
