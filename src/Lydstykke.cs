@@ -534,18 +534,18 @@ namespace MorseTX
             fillEvent[0] = new AutoResetEvent(false);
             fillEvent[1] = new AutoResetEvent(false);
 
-            posNotify = new BufferPositionNotify[2];
+            posNotify = new BufferPositionNotify[m_soundBufferDele];
             posNotify[0] = new BufferPositionNotify();
             // Events fire at the last byte of each half, so the thread wakes twice per buffer
             // loop.
-            posNotify[0].Offset = (bufferDescription.BufferBytes / 2) - 1;
+            posNotify[0].Offset = (bufferDescription.BufferBytes / m_soundBufferDele) - 1;
             posNotify[0].EventNotifyHandle = fillEvent[0].Handle;
 
             posNotify[1] = new BufferPositionNotify();
             posNotify[1].Offset = bufferDescription.BufferBytes - 1;
             posNotify[1].EventNotifyHandle = fillEvent[1].Handle;
 
-            n.SetNotificationPositions(posNotify, 2);
+            n.SetNotificationPositions(posNotify, m_soundBufferDele);
         }
 
         /// <summary>
