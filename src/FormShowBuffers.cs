@@ -236,7 +236,7 @@ namespace MorseTX
             newBox.Location = pictureBoxBygBuffer.Location;
             newBox.Size = pictureBoxBygBuffer.Size;
             // Example: pictureBoxBygBuffer spans 287..336, so the new box gets Top = 336.
-            newBox.Top = pictureBoxBygBuffer.Bottom + picBoxes.Count() * pictureBoxBygBuffer.Height;
+            newBox.Top = pictureBoxBygBuffer.Bottom;
             newBox.Site = pictureBoxBygBuffer.Site;
 
             picBoxes.Add(newBox);
