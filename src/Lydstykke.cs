@@ -557,8 +557,8 @@ namespace MorseTX
             // The buffer holds exactly one second of sound.
             bufferDescription.BufferBytes = waveFormat.AverageBytesPerSecond;
             bufferDescription.Flags = BufferDescriptionFlags.GetCurrentPosition2 |
-                                        BufferDescriptionFlags.ControlPositionNotify |
-                                        BufferDescriptionFlags.GlobalFocus;
+                                      BufferDescriptionFlags.ControlPositionNotify |
+                                      BufferDescriptionFlags.GlobalFocus;
 
             bufferDescription.ControlVolume = false;
             return bufferDescription;
